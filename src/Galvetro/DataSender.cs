@@ -11,9 +11,7 @@ using GenericDBManipulation;
 using FT.TradingBL;
 using FT.iNetNet;
 using ASCrypt;
-using FT.iNetNetAUTH;
 using System.Messaging;
-using MSMQHandler;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using INGService;
 using System.Configuration;
@@ -51,7 +49,7 @@ namespace FT.PG.DataSender
                 string strBankresponse = string.Empty;
                 
                 lwlog = new LogWriter(GenericBL.PGConfigManager.PG_LOGFILE_PATH);
-                strSQLBankDetails = "EXEC stp_GetActiveBankDetails '" + (strpBankID ?? string.Empty).Replace("'", "''") + "'";
+                strSQLBankDetails = "CALL stp_GetActiveBankDetails('" + (strpBankID ?? string.Empty).Replace("'", "''") + "')";
                 DataSet dsBankDetails = df.ExecuteDataSet(strSQLBankDetails, ref RecordsAffected, ref MessageOut);
                 df.CloseConnection();
                 strBankURL = Convert.ToString(dsBankDetails.Tables[0].Rows[0]["sBankURL"]);
@@ -495,8 +493,8 @@ namespace FT.PG.DataSender
                                  string strUPIResponseDecrypted = UPIKit.UPISecurity.Decrypt(strUPIResponse, bankrequest.ATOMResponseHASHKey);
                                  strUPIResponseDecrypted = strUPIResponseDecrypted+"|"+PGConfigManager.PG_UPIHDFC_MERCHANT_CATEGORY_CODE;
 
-                                 lwlog.WriteLog("UPIHDFC Intent Transaction collected response in decrypted format: " + UPIKit.UPISecurity.Decrypt(strUPIResponse, bankrequest.ATOMRequestHASHKey));
-                                 GenericBL.ErrorLog.WriteLog("DataSender.cs", "UPIHDFC Intent Transaction collected response in decrypted format:", UPIKit.UPISecurity.Decrypt(strUPIResponse, bankrequest.ATOMRequestHASHKey));
+                                 lwlog.WriteLog("UPIHDFC Intent Transaction collected response in decrypted format: " + UPIKit.UPISecurity.Decrypt(strUPIResponse, bankrequest.ATOMResponseHASHKey));
+                                 GenericBL.ErrorLog.WriteLog("DataSender.cs", "UPIHDFC Intent Transaction collected response in decrypted format:", UPIKit.UPISecurity.Decrypt(strUPIResponse, bankrequest.ATOMResponseHASHKey));
 
                                  string[] strsplitUPI = strUPIResponseDecrypted.Split('|');
 
@@ -553,7 +551,7 @@ namespace FT.PG.DataSender
 
                              lwlog.WriteLog("UPIHDFC Transaction collected response in encrypted format: " + strUPIResponse);
                              string strUPIResponseDecrypted1 = UPIKit.UPISecurity.Decrypt(strUPIResponse, bankrequest.ATOMResponseHASHKey);
-                             lwlog.WriteLog("UPIHDFC Transaction collected response in decrypted format: " + UPIKit.UPISecurity.Decrypt(strUPIResponse, bankrequest.ATOMRequestHASHKey));
+                             lwlog.WriteLog("UPIHDFC Transaction collected response in decrypted format: " + UPIKit.UPISecurity.Decrypt(strUPIResponse, bankrequest.ATOMResponseHASHKey));
                              string agencyid = bankrequest.AgencyId;
                              agencyid = UPIKit.UPISecurity.Encrypt(agencyid, bankrequest.ATOMResponseHASHKey);
                              ParentPage.Response.Redirect("ResultUPIHDFC.aspx?UPIRes=" + strUPIResponse + "&MerchantId=" + agencyid, false);
