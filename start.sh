@@ -8,10 +8,10 @@ mkdir -p "$RUN"
 for PIDFILE in "$RUN"/*.pid; do [ -f "$PIDFILE" ] && kill "$(cat "$PIDFILE")" 2>/dev/null || true; done
 sleep 1
 
-[ -d "$RUN/db" ] || mariadb-install-db --user=root --datadir="$RUN/db" > "$RUN/db-install.log"
+[ -d "$RUN/db" ] || mariadb-install-db --user=root --datadir="$RUN/db" > "$RUN/db-install.log" 2>&1
 mariadbd --user=root --datadir="$RUN/db" --socket="$RUN/db.sock" --pid-file="$RUN/db.pid" --port=3307 \
     --bind-address=127.0.0.1 --sql-mode=STRICT_TRANS_TABLES,NO_BACKSLASH_ESCAPES > "$RUN/db.log" 2>&1 &
-until mariadb -S "$RUN/db.sock" -u root -e "SELECT 1" > /dev/null 2>&1; do sleep 1; done
+timeout 60 bash -c "until mariadb -S '$RUN/db.sock' -u root -e 'SELECT 1' > /dev/null 2>&1; do sleep 1; done"
 cat db/schema.sql db/seed.sql | mariadb -S "$RUN/db.sock" -u root
 
 dotnet build src/FT.PG.csproj -v q -nologo
@@ -21,5 +21,5 @@ echo $! > "$RUN/banks.pid"
 fastcgi-mono-server4 /applications=/:"$PWD/site" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
 echo $! > "$RUN/fastcgi.pid"
 nginx -p "$PWD" -c nginx.conf
-until curl -s -o /dev/null -f http://127.0.0.1:8080/CookieExample.aspx; do sleep 1; done
+timeout 120 bash -c "until curl -s -o /dev/null -f http://127.0.0.1:8080/CookieExample.aspx; do sleep 1; done"
 echo "gateway started on http://127.0.0.1:8080/"

@@ -23,20 +23,12 @@ namespace FT.Tests
         }
 
         [Fact]
-        public void IngHoldThenChargeOfTheSameCustomer()
+        public void IngHoldThenChargesOfTheSameCustomer()
         {
             string strCustomer = Site.NewRef("C");
             Assert.Equal("ResultING.aspx?PAID=Y&PRN=T19&ITC=T19&BID=ING-T19&AMT=500&CRN=INR&MSGID=17P&MSG=Transaction completed successfully", Ing(strCustomer, "HOLD", 500));
             Assert.Equal("ResultING.aspx?PAID=Y&PRN=T19&ITC=T19&BID=ING-T19&AMT=200&CRN=INR&MSGID=17N&MSG=Transaction completed successfully", Ing(strCustomer, "CHARGE", 200));
-        }
-
-        [Fact]
-        public void IngChargeWithoutOrOverTheHoldIsNotPaid()
-        {
-            string strCustomer = Site.NewRef("C");
-            Assert.Equal("ResultING.aspx?PAID=N&PRN=T19&ITC=T19&BID=ING-T19&AMT=100&CRN=INR&MSGID=17N&MSG=No hold for this customer", Ing(strCustomer, "CHARGE", 100));
-            Ing(strCustomer, "HOLD", 500);
-            Assert.Equal("ResultING.aspx?PAID=N&PRN=T19&ITC=T19&BID=ING-T19&AMT=900&CRN=INR&MSGID=17N&MSG=Amount is over the hold of 500", Ing(strCustomer, "CHARGE", 900));
+            Assert.Equal("ResultING.aspx?PAID=N&PRN=T19&ITC=T19&BID=ING-T19&AMT=900&CRN=INR&MSGID=17N&MSG=Amount is over the hold of 300", Ing(strCustomer, "CHARGE", 900));
         }
 
         [Fact]

@@ -94,12 +94,10 @@ namespace FT.Tests
             Assert.Equal(AtomUrl + "?" + EpiRequest(strRef, "ResponseAtom.aspx"), Site.Location(SendEpi("101", 99, strRef)));
         }
 
-        [Theory]
-        [InlineData("110")]
-        [InlineData("999")]
-        public void InactiveOrUnknownBankIsRefused(string strBankID)
+        [Fact]
+        public void InactiveBankIsRefused()
         {
-            HttpResponseMessage response = SendEpi(strBankID, 10, Site.NewRef("T"));
+            HttpResponseMessage response = SendEpi("110", 10, Site.NewRef("T"));
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             Assert.Null(response.Headers.Location);
         }

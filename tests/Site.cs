@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Xunit;
 
-// The tests change site/Web.config for a while (SettingsTests): nothing else may run meanwhile.
+// A test changes site/Web.config for a while: nothing else may run meanwhile.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace FT.Tests
