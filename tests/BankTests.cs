@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using MySqlConnector;
 using Newtonsoft.Json.Linq;
+using UPIKit;
 using Xunit;
 
 namespace FT.Tests
@@ -52,8 +53,8 @@ namespace FT.Tests
             Match match = Regex.Match(Site.Location(Site.Send("InterfaceType=EPI&BankID=108&BankGroupID=35&FromAccountNo=payer@upi&Amount=75&TransactionRefNo=" + strRef + HdfcKeys)),
                 "^ResultUPIHDFC\\.aspx\\?UPIRes=([0-9A-F]+)&MerchantId=([0-9A-F]+)$");
             Assert.True(match.Success);
-            Assert.Equal(strRef + "|SUCCESS|Collect request sent to payer@upi|75.00", Site.DecryptEcb(Site.FromHex(match.Groups[1].Value), HdfcResponseKey));
-            Assert.Equal("HDFC000000000001", Site.DecryptEcb(Site.FromHex(match.Groups[2].Value), HdfcResponseKey));
+            Assert.Equal(strRef + "|SUCCESS|Collect request sent to payer@upi|75.00", UPISecurity.Decrypt(match.Groups[1].Value, HdfcResponseKey));
+            Assert.Equal("HDFC000000000001", UPISecurity.Decrypt(match.Groups[2].Value, HdfcResponseKey));
         }
 
         [Fact]

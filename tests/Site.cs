@@ -67,7 +67,7 @@ namespace FT.Tests
         }
 
         /// <summary>
-        /// AES/ECB under the key's bytes, as the banks' CBI, Galvetro and HDFC UPI formats use it
+        /// AES/ECB under the key's bytes, as the CBI and Galvetro formats use it
         /// </summary>
         public static string DecryptEcb(byte[] bCipher, string strKey)
         {
@@ -77,11 +77,6 @@ namespace FT.Tests
                 aes.Key = Encoding.UTF8.GetBytes(strKey);
                 return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(bCipher, 0, bCipher.Length));
             }
-        }
-
-        public static byte[] FromHex(string strHex)
-        {
-            return Enumerable.Range(0, strHex.Length / 2).Select(i => Convert.ToByte(strHex.Substring(i * 2, 2), 16)).ToArray();
         }
     }
 }
