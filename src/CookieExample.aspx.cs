@@ -12,7 +12,7 @@ namespace FT
         protected override void OnLoad(EventArgs e)
         {
             HttpCookie cookie = HttpRequestManager.getCookie("PGExample");
-            Response.Write("PGExample: " + (cookie == null ? "(none)" : cookie.Value));
+            Response.Write("PGExample: " + (cookie == null ? "(none)" : HttpUtility.HtmlEncode(cookie.Value)));
             if (Request["value"] != null)
                 HttpRequestManager.setCookie("PGExample", Request["value"], 1);
         }

@@ -27,7 +27,8 @@ namespace FT.Tests
         [Fact]
         public void EpiRedirectsToTheGroupPageWithTheEncryptedRequest()
         {
-            string strRef = Site.NewRef("T");
+            // a reference that ends as padded Base64 does keeps its "=="
+            string strRef = Site.NewRef("T") + "==";
             string strLocation = Site.Location(SendEpi("101", 10, strRef));
             Assert.StartsWith("RequestAtom.aspx?enc=", strLocation);
             Assert.Equal(EpiRequest(strRef, "ResponseAtom.aspx") + "&atomurl=" + AtomUrl, WebUtility.UrlDecode(Site.DecryptQueryString(strLocation)));
@@ -70,11 +71,11 @@ namespace FT.Tests
         public void CookieExampleSetsTheCookieAndReadsItBack()
         {
             string strValue = Site.NewRef("V");
-            HttpResponseMessage first = Site.Get("CookieExample.aspx?value=" + strValue);
+            HttpResponseMessage first = Site.Get("CookieExample.aspx?value=" + WebUtility.UrlEncode(strValue + " & Co"));
             Assert.Equal("PGExample: (none)", first.Content.ReadAsStringAsync().Result);
             string strSetCookie = Assert.Single(first.Headers.GetValues("Set-Cookie"), strCookie => strCookie.StartsWith("PGExample="));
             Assert.Contains("HttpOnly", strSetCookie);
-            Assert.Equal("PGExample: " + strValue, Site.Get("CookieExample.aspx", strSetCookie.Split(';')[0]).Content.ReadAsStringAsync().Result);
+            Assert.Equal("PGExample: " + strValue + " &amp; Co", Site.Get("CookieExample.aspx", strSetCookie.Split(';')[0]).Content.ReadAsStringAsync().Result);
         }
 
         [Fact]

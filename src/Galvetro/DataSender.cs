@@ -173,7 +173,7 @@ namespace FT.PG.DataSender
                              {
                                  service.Proxy = proxyObject;
                              }
-                             System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                             System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
                          }
 
                          //Hold
@@ -266,7 +266,7 @@ namespace FT.PG.DataSender
                          strqsBankUrl1 = string.Empty;
                          HttpWebRequest request = null;
 
-                         ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                         ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
                          ServicePointManager.Expect100Continue = true;
                          ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                          ServicePointManager.DefaultConnectionLimit = 9999;
@@ -308,7 +308,7 @@ namespace FT.PG.DataSender
                          string strAmount = "0";
                          string strMsgId = string.Empty;
                          string strBlkaccid = string.Empty;
-                         if (sibresponse.Length > 2)
+                         if (sibresponse.Length > 5)
                          {
                              strMsgId = sibresponse[1];
                              strBlkaccid = sibresponse[2];
@@ -456,7 +456,7 @@ namespace FT.PG.DataSender
                              string strReqOrgin = bankrequest.AgencyId + "|" + merchantTransationRefNo + "||P2M|PAY|HDFC INTENT TRANSACTION|||" + Convert.ToDouble(bankrequest.Amount).ToString("0.00") + "||||||MEBR|" + bankrequest.FromAccountNo + "|||NA";
                              string strReqEncrypted;
                              HttpWebRequest request = null;
-                             ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                             ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
                              ServicePointManager.Expect100Continue = true;
                              ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                              ServicePointManager.DefaultConnectionLimit = 9999;
@@ -519,7 +519,7 @@ namespace FT.PG.DataSender
                          }
 
                          HttpWebRequest request1 = null;
-                         ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                         ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
                          ServicePointManager.Expect100Continue = true;
                          ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                          ServicePointManager.DefaultConnectionLimit = 9999;
@@ -669,7 +669,7 @@ namespace FT.PG.DataSender
                         string temp = strBuildCollection[1];
                         if (strBuildCollection.Length > 2)
                         {
-                            temp = strBuildCollection[1] + "=" + strBuildCollection[2];
+                            temp = strKeyValue[i].Substring(strBuildCollection[0].Length + 1);
                         }
 
                         nvpOutCollection.Add(strBuildCollection[0], System.Web.HttpUtility.UrlEncode(temp, Encoding.Default));
