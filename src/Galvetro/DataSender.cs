@@ -173,7 +173,7 @@ namespace FT.PG.DataSender
                              {
                                  service.Proxy = proxyObject;
                              }
-                             System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                             System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customCertificateValidation);
                          }
 
                          //Hold
@@ -266,7 +266,7 @@ namespace FT.PG.DataSender
                          strqsBankUrl1 = string.Empty;
                          HttpWebRequest request = null;
 
-                         ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                         ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customCertificateValidation);
                          ServicePointManager.Expect100Continue = true;
                          ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                          ServicePointManager.DefaultConnectionLimit = 9999;
@@ -456,7 +456,7 @@ namespace FT.PG.DataSender
                              string strReqOrgin = bankrequest.AgencyId + "|" + merchantTransationRefNo + "||P2M|PAY|HDFC INTENT TRANSACTION|||" + Convert.ToDouble(bankrequest.Amount).ToString("0.00") + "||||||MEBR|" + bankrequest.FromAccountNo + "|||NA";
                              string strReqEncrypted;
                              HttpWebRequest request = null;
-                             ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                             ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customCertificateValidation);
                              ServicePointManager.Expect100Continue = true;
                              ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                              ServicePointManager.DefaultConnectionLimit = 9999;
@@ -519,7 +519,7 @@ namespace FT.PG.DataSender
                          }
 
                          HttpWebRequest request1 = null;
-                         ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                         ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(customCertificateValidation);
                          ServicePointManager.Expect100Continue = true;
                          ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                          ServicePointManager.DefaultConnectionLimit = 9999;
@@ -687,7 +687,7 @@ namespace FT.PG.DataSender
         #endregion
         #region --Certificate Validation
 
-        private bool customXertificateValidation(object sender, X509Certificate cert, X509Chain chain, System.Net.Security.SslPolicyErrors error)
+        private bool customCertificateValidation(object sender, X509Certificate cert, X509Chain chain, System.Net.Security.SslPolicyErrors error)
         {
             return error == System.Net.Security.SslPolicyErrors.None;
         }
