@@ -278,7 +278,6 @@ namespace FT.PG.DataSender
 
                          try
                          {
-                             ASCIIEncoding encoding = new ASCIIEncoding();
                              byte[] ByteRequest = System.Text.Encoding.UTF8.GetBytes(strBankRequest);
                              LogWriter.WriteLog("DataSender", "DataSender", "SIB Bank Request: " + strBankRequest, "PG");
                              request.GetRequestStream().Write(ByteRequest, 0, ByteRequest.Length);
