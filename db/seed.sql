@@ -1,4 +1,4 @@
--- The banks that the jobs use; the stand-in banks (SIB, HDFC UPI) are on this machine, started by start.sh
+-- The banks that the gateway sends to; the stand-in banks (SIB, HDFC UPI) are on this machine, started by start.sh
 USE pg;
 INSERT INTO tblBank (sBankID, sBankName, sBankURL, sReturnURL, bIsActive) VALUES
 ('101', 'ATOM', 'https://atom.bank.example/paynetz/epi', 'http://127.0.0.1:8080/ResponseAtom.aspx', 1),

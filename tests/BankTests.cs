@@ -10,7 +10,7 @@ using Xunit;
 namespace FT.Tests
 {
     /// <summary>
-    /// Jobs 5-8 of the plan: the ING hold service, SIB, HDFC UPI and Razorpay UPI
+    /// The ING hold service, SIB, HDFC UPI and Razorpay UPI
     /// </summary>
     public class BankTests
     {

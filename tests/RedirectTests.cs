@@ -8,7 +8,7 @@ using Xunit;
 namespace FT.Tests
 {
     /// <summary>
-    /// Jobs 1-4 and 9 of the plan: the redirects that send a transaction on, and the cookie example
+    /// The redirects that send a transaction on, and the cookie example
     /// </summary>
     public class RedirectTests
     {
